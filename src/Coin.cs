@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum CoinType { Gold }
+
+public class Coin : MonoBehaviour
+{
+	public CoinType m_type;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum HomeType { House }
+
+public class Home : MonoBehaviour
+{
+	public HomeType m_type;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Declared by GameController; nothing calls through it.
+/// </summary>
+public interface LevelInfo
+{
+}

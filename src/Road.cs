@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum RoadType { Ground }
+
+public class Road : MonoBehaviour
+{
+	public RoadType m_type;
+}
