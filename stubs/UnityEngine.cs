@@ -454,11 +454,12 @@ namespace UnityEngine
 		/// <summary>
 		/// Takes an object and its children out of the scene, as a prefab is kept.
 		/// </summary>
-		public static void Prefab(GameObject go){
+		public static GameObject Prefab(GameObject go){
 			m_objects.Remove(go);
 			foreach(Transform child in go.transform.m_children){
 				Prefab(child.gameObject);
 			}
+			return go;
 		}
 
 		public static void LoadScene(string name){
