@@ -54,7 +54,10 @@ public static class Scenes
 
 	private static GameObject Screen(string name){
 		GameObject screen = Make(name, "Untagged", null, new Vector3(0, 0, -5));
-		screen.AddComponent<GameOverScreenController>().m_buttonAudioClip = new AudioClip { name = "Click" };
+		GameOverScreenController controller = screen.AddComponent<GameOverScreenController>();
+		controller.m_buttonAudioClip = new AudioClip { name = "Click" };
+		controller.m_levelInfoTM = Make("LevelText", "Untagged", screen.transform, new Vector3(0, 2, -5)).AddComponent<TextMesh>();
+		controller.m_celebrationPrefab = Engine.Prefab(Make("Celebration", "Untagged", null, new Vector3(0, 0, -3)));
 		string[] buttons = { "RetryButton", "NextButton", "ShareButton", "MenuButton", "RateButton" };
 		for(int i = 0; i < buttons.Length; i++){
 			Button(buttons[i], screen.transform, new Vector3(3 * i - 6, -2, -5));

@@ -65,9 +65,7 @@ public class GameController : MonoBehaviour, LevelInfo
 			LoadLevel(m_currentLevel,1);
 		}
 		m_levelInfoTM.text = "Level: "+ m_currentLevel;
-		// AddCoin is also used to refresh the coin text, so the count starts at 1 here rather than
-		// 0.
-		AddCoin();
+		m_CoinInfoTM.text = "(" +m_CoinsCollected+"/"+m_MaxCoinsToCollectForLevel+")";
 
 		Debug.Log("ShowHelp : "+ PreviewLabs.PlayerPrefs.GetInt("ShowHelp",0));
 		
@@ -262,6 +260,7 @@ public class GameController : MonoBehaviour, LevelInfo
 				if(state.m_bPressed == true){
 					if(hit.transform.name == "PauseButton"){
 						m_bPause = true;
+						m_playerController.SetSpeed(0);
 						Instantiate(m_pauseScreenPrefab, m_pauseScreenPrefab.transform.position, m_pauseScreenPrefab.transform.rotation);
 					}else if(hit.transform.name == "GameOverButton"){
 						ShowGameOver();

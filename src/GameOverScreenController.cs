@@ -5,6 +5,8 @@ using PreviewLabs;
 public class GameOverScreenController : MonoBehaviour {
 
 	public AudioClip m_buttonAudioClip;
+	public TextMesh m_levelInfoTM;
+	public GameObject m_celebrationPrefab;
 	private static int m_adsCounter;
 	/// <summary>
 	/// Counters are static, so they carry over between visits to this screen within one session.
@@ -49,10 +51,12 @@ public class GameOverScreenController : MonoBehaviour {
 	
 	void	SetValues()
 	{
+		m_levelInfoTM.text = "Level: "+ PreviewLabs.PlayerPrefs.GetInt("selectedlevel",1);
 	}
 
 	private void CelebrateHighScore ()
 	{
+		Instantiate(m_celebrationPrefab, m_celebrationPrefab.transform.position, m_celebrationPrefab.transform.rotation);
 	}
 
 	private void	ShowAds() 
@@ -71,6 +75,9 @@ public class GameOverScreenController : MonoBehaviour {
 	// Update is called once per frame
 	void	Update () 
 	{
+		if(m_bPause == true){
+			return;
+		}
 		// Back or Menu keys restart gameplay on the same saved level.
 		if(Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Menu))
 		{

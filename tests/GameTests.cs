@@ -52,7 +52,7 @@ public class GameTests
 	public void StartLoadsTheSavedLevelAndRuns(){
 		Start("selectedlevel=5");
 		Assert.Equal("Level: 5", Text("LevelInfo"));
-		Assert.EndsWith("/3)", Text("CoinInfo"));
+		Assert.Equal("(0/3)", Text("CoinInfo"));
 		Assert.Equal(3, GameObject.FindGameObjectsWithTag("Road").Length);
 		Assert.Equal(35, X("Home"));
 		Assert.Equal(35, X("TargetReachTrigger"));
@@ -99,8 +99,10 @@ public class GameTests
 		Assert.Contains("played: Click", Run("down 760 446"));
 		Run("up 760 446");
 		Assert.NotNull(Find("PauseScreen"));
-		Run("down 400 100", "wait 0.1");
+		float x = X("Runner");
+		Run("down 400 100", "wait 1");
 		Assert.Equal(-1, Find("Runner").transform.position.y);
+		Assert.Equal(x, X("Runner"));
 	}
 
 	[Fact]
@@ -116,7 +118,7 @@ public class GameTests
 	public void AddCoinRaisesTheCount(){
 		Start();
 		Run("send AddCoin");
-		Assert.Equal("(2/3)", Text("CoinInfo"));
+		Assert.Equal("(1/3)", Text("CoinInfo"));
 	}
 
 	[Fact]
@@ -174,10 +176,23 @@ public class GameTests
 	}
 
 	[Fact]
-	public void ScreenClearsTheCelebrationFlag(){
-		Start("ShowHighCelebration=True");
-		Run("send ShowGameOver", "wait 1.1");
+	public void ScreenShowsItsLevelAndCelebratesOnce(){
+		Start("ShowHighCelebration=True\nselectedlevel=7");
+		Run("send ShowGameOver", "wait 0.1");
+		Assert.NotNull(Find("Celebration"));
+		Assert.Null(Text("LevelText"));
+		Run("wait 0.2");
+		Assert.Equal("Level: 7", Text("LevelText"));
 		Assert.Contains("ShowHighCelebration=False", File.ReadAllText("PlayerPrefs.txt"));
+	}
+
+	[Fact]
+	public void ScreenTakesNoInputWhileAFullScreenAdIsOpen(){
+		Start();
+		Run("send ShowGameOver", "wait 0.1", "send OnCustomCustomFullScreenAdsStartedFromFennoLix");
+		Assert.DoesNotContain("scene loaded", Tap(112, 144) + Run("key Escape"));
+		Run("send OnCustomCustomFullScreenAdsClosedFromFennoLix");
+		Assert.Contains("scene loaded: GamePlay", Tap(112, 144));
 	}
 
 	[Fact]
