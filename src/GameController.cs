@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using PreviewLabs;
 using System.IO;
+using System.Globalization;
 
 [RequireComponent(typeof(AudioSource))]
 public class GameController : MonoBehaviour, LevelInfo
@@ -366,9 +367,9 @@ public class GameController : MonoBehaviour, LevelInfo
 					GameObject obj1 =  GetRoadPrefabOfType(roadType);
 					if(obj1 != null){
 						Vector3 position = Vector3.zero;
-						position.x = (float)System.Convert.ToDouble( roadData[1] );
-						position.y = (float)System.Convert.ToDouble(roadData[2]);
-						position.z = (float)System.Convert.ToDouble(roadData[3]);
+						position.x = (float)System.Convert.ToDouble( roadData[1], CultureInfo.InvariantCulture );
+						position.y = (float)System.Convert.ToDouble(roadData[2], CultureInfo.InvariantCulture);
+						position.z = (float)System.Convert.ToDouble(roadData[3], CultureInfo.InvariantCulture);
 						Instantiate(obj1,position,obj1.transform.rotation);			
 					}else{
 						Debug.LogError("Not able to get prefab");
@@ -387,9 +388,9 @@ public class GameController : MonoBehaviour, LevelInfo
 					GameObject obj1 =  GetBlockPrefabOfType(blockType);
 					if(obj1 != null){
 						Vector3 position = Vector3.zero;
-						position.x = (float)System.Convert.ToDouble( blockData[1] );
-						position.y = (float)System.Convert.ToDouble(blockData[2]);
-						position.z = (float)System.Convert.ToDouble(blockData[3]);
+						position.x = (float)System.Convert.ToDouble( blockData[1], CultureInfo.InvariantCulture );
+						position.y = (float)System.Convert.ToDouble(blockData[2], CultureInfo.InvariantCulture);
+						position.z = (float)System.Convert.ToDouble(blockData[3], CultureInfo.InvariantCulture);
 						Instantiate(obj1,position,obj1.transform.rotation);			
 					}else{
 						Debug.LogError("Not able to get prefab for Block");
@@ -412,9 +413,9 @@ public class GameController : MonoBehaviour, LevelInfo
 					GameObject obj1 =  GetCoinPrefabOfType(coinType);
 					if(obj1 != null){
 						Vector3 position = Vector3.zero;
-						position.x = (float)System.Convert.ToDouble( coinData[1] );
-						position.y = (float)System.Convert.ToDouble( coinData[2] );
-						position.z = (float)System.Convert.ToDouble( coinData[3] );
+						position.x = (float)System.Convert.ToDouble( coinData[1], CultureInfo.InvariantCulture );
+						position.y = (float)System.Convert.ToDouble( coinData[2], CultureInfo.InvariantCulture );
+						position.z = (float)System.Convert.ToDouble( coinData[3], CultureInfo.InvariantCulture );
 						Instantiate(obj1, position, obj1.transform.rotation);			
 					}else{
 						Debug.LogError("Not able to get prefab for Block");
@@ -439,9 +440,9 @@ public class GameController : MonoBehaviour, LevelInfo
 					GameObject obj1 =  GetHomePrefabOfType(homeType);
 					if(obj1 != null){
 						Vector3 position = Vector3.zero;
-						position.x = (float)System.Convert.ToDouble( homeData[1] );
-						position.y = (float)System.Convert.ToDouble( homeData[2] );
-						position.z = (float)System.Convert.ToDouble( homeData[3] );
+						position.x = (float)System.Convert.ToDouble( homeData[1], CultureInfo.InvariantCulture );
+						position.y = (float)System.Convert.ToDouble( homeData[2], CultureInfo.InvariantCulture );
+						position.z = (float)System.Convert.ToDouble( homeData[3], CultureInfo.InvariantCulture );
 						Instantiate(obj1, position, obj1.transform.rotation);			
 					}else{
 						Debug.LogError("Not able to get prefab for Block");
@@ -460,17 +461,17 @@ public class GameController : MonoBehaviour, LevelInfo
 			   //Level End trigger
 				string[] metadata1  = metaTag[0].Split (dataSeparators, System.StringSplitOptions.RemoveEmptyEntries); 
 				Vector3 position = Vector3.zero;
-				position.x = (float)System.Convert.ToDouble( metadata1[0] );
-				position.y = (float)System.Convert.ToDouble( metadata1[1] );
-				position.z = (float)System.Convert.ToDouble( metadata1[2] );
+				position.x = (float)System.Convert.ToDouble( metadata1[0], CultureInfo.InvariantCulture );
+				position.y = (float)System.Convert.ToDouble( metadata1[1], CultureInfo.InvariantCulture );
+				position.z = (float)System.Convert.ToDouble( metadata1[2], CultureInfo.InvariantCulture );
 				m_levelEndedTrigger.transform.position = position;
 
 				// Target reach
 				string[] metadata2  = metaTag[1].Split (dataSeparators, System.StringSplitOptions.RemoveEmptyEntries); 
 				position = Vector3.zero;
-				position.x = (float)System.Convert.ToDouble( metadata2[0] );
-				position.y = (float)System.Convert.ToDouble( metadata2[1] );
-				position.z = (float)System.Convert.ToDouble( metadata2[2] );
+				position.x = (float)System.Convert.ToDouble( metadata2[0], CultureInfo.InvariantCulture );
+				position.y = (float)System.Convert.ToDouble( metadata2[1], CultureInfo.InvariantCulture );
+				position.z = (float)System.Convert.ToDouble( metadata2[2], CultureInfo.InvariantCulture );
 				m_targetReachTrigger.transform.position = position;
 			}
 			return true;
@@ -491,7 +492,7 @@ public class GameController : MonoBehaviour, LevelInfo
 		foreach(GameObject go1 in gos){
 			Road type = go1.GetComponent<Road>();
 			Vector3 position = go1.transform.position;
-			retVal += ":Road:" +((int)type.m_type) + ","+position.x+","+position.y+","+position.z;
+			retVal += ":Road:" +((int)type.m_type) + ","+position.x.ToString(CultureInfo.InvariantCulture)+","+position.y.ToString(CultureInfo.InvariantCulture)+","+position.z.ToString(CultureInfo.InvariantCulture);
 		}
 
 		retVal+= ":Elements:";
@@ -499,7 +500,7 @@ public class GameController : MonoBehaviour, LevelInfo
 		foreach(GameObject go1 in gos1){
 			Block type = go1.GetComponent<Block>();
 			Vector3 position = go1.transform.position;
-			retVal += ":Block:" + ((int)type.m_type) + "," + position.x+","+position.y+","+position.z;
+			retVal += ":Block:" + ((int)type.m_type) + "," + position.x.ToString(CultureInfo.InvariantCulture)+","+position.y.ToString(CultureInfo.InvariantCulture)+","+position.z.ToString(CultureInfo.InvariantCulture);
 		}
 
 		retVal+= ":Elements:";
@@ -507,7 +508,7 @@ public class GameController : MonoBehaviour, LevelInfo
 		foreach(GameObject go1 in gos2){
 			Coin type = go1.GetComponent<Coin>();
 			Vector3 position = go1.transform.position;
-			retVal += ":Coin:"  + ((int)type.m_type) + "," + position.x+","+position.y+","+position.z;
+			retVal += ":Coin:"  + ((int)type.m_type) + "," + position.x.ToString(CultureInfo.InvariantCulture)+","+position.y.ToString(CultureInfo.InvariantCulture)+","+position.z.ToString(CultureInfo.InvariantCulture);
 		}
 
 		retVal+= ":Elements:";
@@ -518,14 +519,14 @@ public class GameController : MonoBehaviour, LevelInfo
 		GameObject go2 = gos3[0];
 		Home type2 = go2.GetComponent<Home>();
 		Vector3 position2 = go2.transform.position;
-		retVal += ":Home:"  + ((int)type2.m_type) + "," + position2.x+","+position2.y+","+position2.z;
+		retVal += ":Home:"  + ((int)type2.m_type) + "," + position2.x.ToString(CultureInfo.InvariantCulture)+","+position2.y.ToString(CultureInfo.InvariantCulture)+","+position2.z.ToString(CultureInfo.InvariantCulture);
 
 		retVal+= ":NextInfo:";
 		Vector3 position3 = m_levelEndedTrigger.transform.position;
-		retVal += ":Meta:"  + position3.x+","+position3.y+","+position3.z;
+		retVal += ":Meta:"  + position3.x.ToString(CultureInfo.InvariantCulture)+","+position3.y.ToString(CultureInfo.InvariantCulture)+","+position3.z.ToString(CultureInfo.InvariantCulture);
 
 		position3 = m_targetReachTrigger.transform.position;
-		retVal += ":Meta:"  + position3.x+","+position3.y+","+position3.z;
+		retVal += ":Meta:"  + position3.x.ToString(CultureInfo.InvariantCulture)+","+position3.y.ToString(CultureInfo.InvariantCulture)+","+position3.z.ToString(CultureInfo.InvariantCulture);
 
 		return retVal;
 	}
