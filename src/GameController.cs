@@ -352,10 +352,10 @@ public class GameController : MonoBehaviour, LevelInfo
 		string[] elementInfo = levelInfo.Split (nextInfoSep, System.StringSplitOptions.RemoveEmptyEntries); 
 		if(elementInfo.Length == 2){
 			//Elements
-			string[] mainTag = elementInfo[0].Split (mainTagSeparators, System.StringSplitOptions.RemoveEmptyEntries);
-			if(mainTag.Length > 0){
+			string[] mainTag = elementInfo[0].Split (mainTagSeparators, System.StringSplitOptions.None);
+			if(mainTag.Length > 1){
 				//Road
-				string road = mainTag[0];
+				string road = mainTag[1];
 				string[] roadInfo = road.Split (roadTagSeparators, System.StringSplitOptions.RemoveEmptyEntries);
 				for(int i = 0; i < roadInfo.Length; i++){
 					// Each record is "type,x,y,z", for example "2,10.5,-1,0" gives prefab type 2
@@ -377,9 +377,9 @@ public class GameController : MonoBehaviour, LevelInfo
 				}
 			}
 
-			if(mainTag.Length > 1){
+			if(mainTag.Length > 2){
 				//Block
-				string block = mainTag[1];
+				string block = mainTag[2];
 				string[] blockInfo = block.Split (blockTagSeparators, System.StringSplitOptions.RemoveEmptyEntries);
 				for(int i = 0; i < blockInfo.Length; i++){
 					string[] blockData = blockInfo[i].Split (dataSeparators, System.StringSplitOptions.RemoveEmptyEntries);
@@ -398,9 +398,9 @@ public class GameController : MonoBehaviour, LevelInfo
 				}
 			}	
 
-			if(mainTag.Length > 2){
+			if(mainTag.Length > 3){
 				//Coin
-				string coin = mainTag[2];
+				string coin = mainTag[3];
 				string[] coinInfo = coin.Split (coinTagSeparators, System.StringSplitOptions.RemoveEmptyEntries);
 				// The coin goal shown in the HUD becomes the number of coin records in the file,
 				// including records whose prefab lookup fails, so it can exceed the coins actually
@@ -424,9 +424,9 @@ public class GameController : MonoBehaviour, LevelInfo
 				
 				// The home section is only read when a coin section exists, because this check
 				// sits inside the coin branch.
-				if(mainTag.Length > 3){
+				if(mainTag.Length > 4){
 					//Home
-					string home = mainTag[3];
+					string home = mainTag[4];
 					string[] homeInfo = home.Split (homeTagSeparators, System.StringSplitOptions.RemoveEmptyEntries);
 					// Only a logged error when there isn't exactly one home; the first record is
 					// used either way, and zero records throws on the next line.

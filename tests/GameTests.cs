@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -158,6 +159,15 @@ public class GameTests
 		string exported = Run("wait 1", "send GetAsString");
 		Assert.Equal(0, X("Main Camera"));
 		Assert.EndsWith(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Pack1/Level17.txt")), exported);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Find("Block").SetActive(false);
+		Find("Home").transform.position = new Vector3(30.5f, -1, 0);
+		File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Pack1/Level-1.txt"), Find("GameController").GetComponent<GameController>().GetAsString());
+		Start("selectedlevel=-1");
+		CultureInfo.CurrentCulture = culture;
+		Assert.Null(Find("Block"));
+		Assert.Equal(30.5f, X("Home"));
 	}
 
 	[Fact]
