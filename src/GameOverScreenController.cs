@@ -63,9 +63,9 @@ public class GameOverScreenController : MonoBehaviour {
 	{
 		m_adsShowCount ++;
 		// An interstitial is shown once the counter reaches the interval count from the ad object,
-		// and then the counter restarts at 0. For example, an interval of 3 shows an ad on every
-		// third visit after the first.
-		if(m_adsShowCount >= m_customAds.GetFullScreenIntervalCount()){
+		// and then the counter restarts at 0; with no ad object none is shown. For example, an
+		// interval of 3 shows an ad on every third visit after the first.
+		if(m_customAds != null && m_adsShowCount >= m_customAds.GetFullScreenIntervalCount()){
 			m_adsShowCount = 0;
 			HZInterstitialAd.show("default");
 		}
