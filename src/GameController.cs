@@ -320,13 +320,13 @@ public class GameController : MonoBehaviour, LevelInfo
 		string levelInfo = string.Empty;
 		TextAsset textAsset = (TextAsset)Resources.Load(levelPath, typeof(TextAsset));
 		if (textAsset == null) {
-			Debug.LogError(string.Empty + levelPath + ".txt not found or not readable");
+			Debug.LogError(levelPath + ".txt not found or not readable");
 			return false;
 		}
 		
 		StringReader reader = new StringReader(textAsset.text);
 		if (reader == null) {
-			Debug.Log(string.Empty + levelPath + ".txt not found or not readable");
+			Debug.Log(levelPath + ".txt not found or not readable");
 			return false;
 		}
 		
@@ -513,7 +513,7 @@ public class GameController : MonoBehaviour, LevelInfo
 
 		retVal+= ":Elements:";
 		GameObject[] gos3= GameObject.FindGameObjectsWithTag("Home");
-		Debug.LogError((!(gos3.Length == 1)));
+		Debug.LogError(gos3.Length != 1);
 		// Reads the first object tagged "Home" even after logging whether the count differs from
 		// one; with no home in the scene this throws.
 		GameObject go2 = gos3[0];
