@@ -490,25 +490,25 @@ public class GameController : MonoBehaviour, LevelInfo
 		retVal+= ":Elements:";
 		GameObject[] gos= GameObject.FindGameObjectsWithTag("Road");
 		foreach(GameObject go1 in gos){
-			Road type = go1.GetComponent<Road>();
+			Road road = go1.GetComponent<Road>();
 			Vector3 position = go1.transform.position;
-			retVal += ":Road:" +((int)type.m_type) + ","+position.x.ToString(CultureInfo.InvariantCulture)+","+position.y.ToString(CultureInfo.InvariantCulture)+","+position.z.ToString(CultureInfo.InvariantCulture);
+			retVal += ":Road:" +((int)road.m_type) + ","+position.x.ToString(CultureInfo.InvariantCulture)+","+position.y.ToString(CultureInfo.InvariantCulture)+","+position.z.ToString(CultureInfo.InvariantCulture);
 		}
 
 		retVal+= ":Elements:";
 		GameObject[] gos1= GameObject.FindGameObjectsWithTag("Block");
 		foreach(GameObject go1 in gos1){
-			Block type = go1.GetComponent<Block>();
+			Block block = go1.GetComponent<Block>();
 			Vector3 position = go1.transform.position;
-			retVal += ":Block:" + ((int)type.m_type) + "," + position.x.ToString(CultureInfo.InvariantCulture)+","+position.y.ToString(CultureInfo.InvariantCulture)+","+position.z.ToString(CultureInfo.InvariantCulture);
+			retVal += ":Block:" + ((int)block.m_type) + "," + position.x.ToString(CultureInfo.InvariantCulture)+","+position.y.ToString(CultureInfo.InvariantCulture)+","+position.z.ToString(CultureInfo.InvariantCulture);
 		}
 
 		retVal+= ":Elements:";
 		GameObject[] gos2= GameObject.FindGameObjectsWithTag("Coin");
 		foreach(GameObject go1 in gos2){
-			Coin type = go1.GetComponent<Coin>();
+			Coin coin = go1.GetComponent<Coin>();
 			Vector3 position = go1.transform.position;
-			retVal += ":Coin:"  + ((int)type.m_type) + "," + position.x.ToString(CultureInfo.InvariantCulture)+","+position.y.ToString(CultureInfo.InvariantCulture)+","+position.z.ToString(CultureInfo.InvariantCulture);
+			retVal += ":Coin:"  + ((int)coin.m_type) + "," + position.x.ToString(CultureInfo.InvariantCulture)+","+position.y.ToString(CultureInfo.InvariantCulture)+","+position.z.ToString(CultureInfo.InvariantCulture);
 		}
 
 		retVal+= ":Elements:";
@@ -517,9 +517,9 @@ public class GameController : MonoBehaviour, LevelInfo
 		// Reads the first object tagged "Home" even after logging whether the count differs from
 		// one; with no home in the scene this throws.
 		GameObject go2 = gos3[0];
-		Home type2 = go2.GetComponent<Home>();
+		Home home = go2.GetComponent<Home>();
 		Vector3 position2 = go2.transform.position;
-		retVal += ":Home:"  + ((int)type2.m_type) + "," + position2.x.ToString(CultureInfo.InvariantCulture)+","+position2.y.ToString(CultureInfo.InvariantCulture)+","+position2.z.ToString(CultureInfo.InvariantCulture);
+		retVal += ":Home:"  + ((int)home.m_type) + "," + position2.x.ToString(CultureInfo.InvariantCulture)+","+position2.y.ToString(CultureInfo.InvariantCulture)+","+position2.z.ToString(CultureInfo.InvariantCulture);
 
 		retVal+= ":NextInfo:";
 		Vector3 position3 = m_levelEndedTrigger.transform.position;
